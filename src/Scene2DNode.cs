@@ -1,0 +1,48 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Clocktower
+{
+    public class Scene2DNode
+    {
+        public Texture2D texture;
+        private Vector2 worldPosition;
+
+        public Vector2 WorldPosition
+        {
+            get { return worldPosition; }
+            set { worldPosition = value; }
+        }
+
+        public Scene2DNode(Texture2D image, Vector2 position)
+        {
+            texture = image;
+            WorldPosition = position;
+
+        }
+
+        public void Draw(SpriteBatch spriteBatch, Vector2 drawPosition, Color colour)
+        {
+            try
+            {
+                spriteBatch.Draw(texture, drawPosition, colour);
+            }
+            catch { }
+        }
+
+        public void Draw(SpriteBatch spriteBatch, Vector2 drawPosition, Rectangle spriteShtRect, Color colour)
+        {
+            spriteBatch.Draw(texture, drawPosition, spriteShtRect, colour);
+        }
+
+        public void Draw(SpriteBatch spriteBatch, Vector2 drawPosition, Color colour, float angleRotation)
+        {
+            // The destination rectangle matches the texture's own size, so the sprite is not
+            // scaled. The origin (0,0) makes it rotate about its top-left corner, not its centre.
+            spriteBatch.Draw(texture, new Rectangle((int)drawPosition.X, (int)drawPosition.Y, texture.Width, texture.Height),
+                new Rectangle(0, 0, texture.Width, texture.Height), colour, angleRotation, new Vector2(0,0), SpriteEffects.None, 0);
+
+        }
+
+    }
+}
