@@ -8,6 +8,9 @@ namespace Clocktower
     /// </summary>
     class Tile
     {
+        // Width and height of a tile in pixels
+        public const int TILE_SIZE = 32;
+
         private Texture2D currentTexture;
         private Texture2D hiddenTexture;
 

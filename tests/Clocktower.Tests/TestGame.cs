@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Clocktower.Tests
+{
+    /// <summary>
+    /// The real Game1, started in a window (under Xvfb) and then ticked by hand.
+    /// </summary>
+    internal class TestGame : Game1
+    {
+        private static readonly MethodInfo SetKeys =
+            typeof(Keyboard).GetMethod("SetKeys", BindingFlags.Static | BindingFlags.NonPublic);
+
+        public TestGame()
+        {
+            Hold();
+            RunOneFrame();
+        }
+
+        /// <summary>
+        /// Holds exactly these keys down, as the window's key events would.
+        /// </summary>
+        public static void Hold(params Keys[] keys)
+        {
+            SetKeys.Invoke(null, new object[] { new List<Keys>(keys) });
+        }
+
+        public void Tick(int milliseconds = 16)
+        {
+            Update(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(milliseconds)));
+        }
+
+        /// <summary>
+        /// Ticks until the condition holds; fails after a thousand ticks.
+        /// </summary>
+        public void TickUntil(Func<bool> condition, int milliseconds = 16)
+        {
+            for (int i = 0; i < 1000 && !condition(); i++)
+                Tick(milliseconds);
+            Assert.True(condition());
+        }
+
+        public void Render()
+        {
+            Draw(new GameTime());
+        }
+
+        /// <summary>
+        /// Puts the player standing still on the floor of the current room at x.
+        /// </summary>
+        public void StandAt(int x)
+        {
+            TickUntil(() => !Player.Gravity);
+            Player.XPos = x;
+            Player.XSpeed = 0;
+            Player._state = Player.States.standing;
+            Tick();
+        }
+    }
+}
