@@ -50,6 +50,9 @@ namespace Clocktower
         // A moving platform the player has dropped through and does not land on again
         private Thing _dropThrough;
 
+        // Seconds that the time levers still have to wind the clock by, one a tick
+        private int _timeToWind;
+
         internal Player Player
         {
             get { return _player; }
@@ -97,7 +100,8 @@ namespace Clocktower
             _spriteBatch = new SpriteBatch(GraphicsDevice);
             _font = Content.Load<SpriteFont>("Font");
             _textures = new Dictionary<string, Texture2D>();
-            foreach (string name in new[] { "Background", "Player", "Tile" })
+            foreach (string name in new[] { "Background", "BeamHorizontal", "BeamVertical", "Box", "Clock",
+                "Gate", "Lever", "Mirror", "Platform", "Player", "Switch", "Tile" })
                 _textures[name] = Content.Load<Texture2D>(name);
 
             _camera = new Camera();
@@ -118,11 +122,52 @@ namespace Clocktower
             AddSolid(hall, new Rectangle(0, 0, 32, 640));
             AddSolid(hall, new Rectangle(1248, 0, 32, 640));
             AddSolid(hall, new Rectangle(832, 448, 160, 192));
+            hall.Things.Add(new Lever(256, 576, false, _textures["Lever"], 0, 0, 0, true, 'T', (Thing)null, WindClock, 30, 'L'));
+            hall.Things.Add(new Lever(416, 576, false, _textures["Lever"], 0, 0, 0, true, 'T', (Thing)null, WindClock, -15, 'L'));
+            Mirror mirror = new Mirror(544, 288, _textures["Mirror"], 0, 0, 0, 90);
+            hall.Things.Add(mirror);
+            hall.Things.Add(new Lever(704, 576, false, _textures["Lever"], 0, 0, 0, true, 'M', mirror, mirror.ChangeAngle, 45, 'L'));
+            hall.Source = new Beam(576, 0, _textures["BeamVertical"], 0, 0, 0, 3, 'S');
+            hall.AnimationObjs.Add(new AnimationObjects(new Rectangle(160, 96, 64, 64), _textures["Clock"], 0, 0, 64, 4));
+
+            Room gallery = NewRoom("Gallery", 2560);
+            AddSolid(gallery, new Rectangle(0, 544, 640, 192));
+            AddSolid(gallery, new Rectangle(640, 672, 640, 64));
+            AddSolid(gallery, new Rectangle(1280, 544, 1280, 192));
+            AddSolid(gallery, new Rectangle(0, 0, 32, 544));
+            AddSolid(gallery, new Rectangle(2528, 0, 32, 544));
+            gallery.Things.Add(new Platform(640, 544, 2, 0, 640, 1280, _textures["Platform"]));
+            gallery.Things.Add(new Thing(1408, 480, true, _textures["Box"], true, 10, 0, 0, 0));
+            AddSolid(gallery, new Rectangle(1696, 480, 64, 64));
+            Thing gate = new Thing(new Rectangle(1920, 224, 32, 320), true, _textures["Gate"], 'G');
+            gallery.Things.Add(gate);
+            gallery.Things.Add(new Switch(1600, 536, false, _textures["Switch"], 0, 0, 0, 10, true, 'W', gate, 'S', 3, 0));
 
             _areas = new Area[1];
             _areas[0] = new Area(0);
-            _areas[0].Rooms = new Room[1, 1];
+            _areas[0].Rooms = new Room[2, 1];
             _areas[0].Rooms[0, 0] = hall;
+            _areas[0].Rooms[1, 0] = gallery;
+        }
+
+        /// <summary>
+        /// A time lever's Adjust: winds the clock by that many seconds, one a tick.
+        /// </summary>
+        private void WindClock(int seconds)
+        {
+            _timeToWind += seconds;
+        }
+
+        /// <summary>
+        /// Traces the room's light beam again from a fresh Source at the same place.
+        /// </summary>
+        private void TraceBeams(Room room)
+        {
+            if (room.Source == null)
+                return;
+            room.Beams.Clear();
+            room.Source = new Beam(room.Source.StartingXPos, room.Source.StartingYPos, _textures["BeamVertical"], 0, 0, 0, 3, 'S');
+            room.FindBeamPath(room.Source, _textures["BeamHorizontal"], _textures["BeamVertical"]);
         }
 
         /// <summary>
@@ -152,11 +197,12 @@ namespace Clocktower
         /// <summary>
         /// Makes the room the current one: the player collides with its Things.
         /// </summary>
-        private void EnterRoom(Area area, Room room)
+        internal void EnterRoom(Area area, Room room)
         {
             _currentArea = area;
             _currentRoom = room;
             _player.collisionObj = room.Things;
+            TraceBeams(room);
             FollowPlayer();
         }
 
@@ -173,15 +219,88 @@ namespace Clocktower
             if (!_paused)
             {
                 int milliseconds = gameTime.ElapsedGameTime.Milliseconds;
+                UpdateRoom(gameTime);
                 Rectangle before = _player.Size;
                 _player.Move();
                 Collide(before);
+                if (_player._state == Player.States.activating && _lastState != Player.States.activating)
+                    Activate();
                 FollowPlayer();
                 UpdateClock(milliseconds);
                 Animate(milliseconds);
                 _lastState = _player._state;
             }
             base.Update(gameTime);
+        }
+
+        /// <summary>
+        /// Moves the room's platforms, turns its mirrors, works its weight switches and winds the
+        /// clock by what the time levers still owe it.
+        /// </summary>
+        private void UpdateRoom(GameTime gameTime)
+        {
+            bool turning = false;
+            foreach (Thing t in _currentRoom.Things)
+            {
+                if (t is Platform)
+                    t.UpdatePos();
+                else if (t is Mirror)
+                {
+                    ((Mirror)t).AdjustAngle();
+                    turning |= ((Mirror)t).Changing;
+                }
+                else if (t is Switch)
+                    UpdateSwitch((Switch)t, gameTime);
+            }
+            if (turning)
+                TraceBeams(_currentRoom);
+
+            if (_timeToWind > 0)
+                _timeToWind = _timer.IncreaseTimeFaster(_timeToWind, 1);
+            else if (_timeToWind < 0)
+                _timeToWind = -_timer.DecreaseTimerFaster(-_timeToWind, 1);
+        }
+
+        /// <summary>
+        /// Once the weight on an active switch reaches its need, slides its Thing away, then back
+        /// after the switch's time.
+        /// </summary>
+        private void UpdateSwitch(Switch s, GameTime gameTime)
+        {
+            if (s.Active)
+            {
+                int weight = 0;
+                foreach (Thing t in _currentRoom.Things)
+                    if (t != s && t.Size.Intersects(s.Size))
+                        weight += t.Weight;
+                if (weight >= s.WeightReq)
+                {
+                    s.Active = false;
+                    s.MoveActive = true;
+                }
+            }
+            else if (s.MoveActive)
+            {
+                if (s.MoveObject(s.DirectionMoving))
+                {
+                    s.MoveActive = false;
+                    s.TimeActive = true;
+                }
+            }
+            else if (s.TimeActive)
+                s.TimeTrigger(gameTime);
+        }
+
+        /// <summary>
+        /// The player has just started using: pulls each lever the player overlaps.
+        /// </summary>
+        private void Activate()
+        {
+            foreach (Thing t in _currentRoom.Things)
+            {
+                if (t is Lever && t.Size.Intersects(_player.Size))
+                    ((Lever)t).UpdateAction();
+            }
         }
 
         /// <summary>
@@ -215,6 +334,8 @@ namespace Clocktower
                     _player.YPos = t.Size.Bottom;
                     _player.YSpeed = 0;
                 }
+                else if (t.Pushable && !_player.Gravity)
+                    Push(t, before);
                 else
                     HitSide(t, before);
             }
@@ -252,6 +373,22 @@ namespace Clocktower
                 _player.Gravity = false;
                 _player._state = Player.States.grabbing;
             }
+        }
+
+        /// <summary>
+        /// Moves a box the player walks into along with the player, until a solid stops it.
+        /// </summary>
+        private void Push(Thing box, Rectangle before)
+        {
+            bool right = before.Center.X < box.Size.Center.X;
+            box.XPos = right ? _player.Size.Right : _player.XPos - box.Width;
+            foreach (Thing t in _player.collisionObj)
+            {
+                if (t != box && t.Solid && t.ThingType != 'P' && t.Size.Intersects(box.Size))
+                    box.XPos = right ? t.Size.Left - box.Width : t.Size.Right;
+            }
+            _player.XPos = right ? box.XPos - _player.Width : box.Size.Right;
+            _player._state = Player.States.pushing;
         }
 
         /// <summary>
@@ -309,6 +446,15 @@ namespace Clocktower
                 _animationTime -= ANIMATION_INTERVAL;
                 _framesElapsed++;
                 _player.UpdateFrame(1);
+                foreach (Thing t in _currentRoom.Things)
+                {
+                    if (t is Platform)
+                        ((Platform)t).UpdateSpriteRect(_framesElapsed);
+                    else if (t is Lever && ((Lever)t).Pulled)
+                        ((Lever)t).MoveLever(1);
+                }
+                foreach (AnimationObjects a in _currentRoom.AnimationObjs)
+                    a.UpdateFrame(_framesElapsed);
             }
         }
 
@@ -325,8 +471,15 @@ namespace Clocktower
                     if (_currentRoom.Tiles[x, y] != null)
                         _camera.DrawNode(new Scene2DNode(_currentRoom.Tiles[x, y].CurrentTexture,
                             new Vector2(x * Tile.TILE_SIZE, y * Tile.TILE_SIZE)), _spriteBatch);
+            foreach (AnimationObjects a in _currentRoom.AnimationObjs)
+                _camera.DrawNode(new Scene2DNode(a.SpriteSheet, new Vector2(a.LocationRectangle.X, a.LocationRectangle.Y)),
+                    _spriteBatch, a.SpriteSheetRect);
+            if (_currentRoom.Source != null)
+                DrawBeam(_currentRoom.Source);
+            foreach (Beam b in _currentRoom.Beams)
+                DrawBeam(b);
             foreach (Thing t in _currentRoom.Things)
-                _camera.DrawNode(new Scene2DNode(t.Texture, new Vector2(t.XPos, t.YPos)), _spriteBatch);
+                DrawThing(t);
             _player.Draw(_spriteBatch, _font);
 
             string time = _timer.TimeRemaining();
@@ -335,6 +488,36 @@ namespace Clocktower
                 _spriteBatch.DrawString(_font, "Paused", new Vector2(SCREEN_WIDTH / 2 - 40, SCREEN_HEIGHT / 2), Color.White);
             _spriteBatch.End();
             base.Draw(gameTime);
+        }
+
+        private void DrawBeam(Beam b)
+        {
+            b.UpdateSpriteRect();
+            _camera.DrawNode(new Scene2DNode(b.Texture, new Vector2(b.XPos, b.YPos)), _spriteBatch, b.SpriteRect);
+        }
+
+        /// <summary>
+        /// Draws a Thing through the camera: sprite sheets by their frame, a mirror turned by its
+        /// angle about its middle.
+        /// </summary>
+        private void DrawThing(Thing t)
+        {
+            Vector2 position = new Vector2(t.XPos, t.YPos);
+            if (t is Platform)
+                _camera.DrawNode(new Scene2DNode(t.Texture, position), _spriteBatch, ((Platform)t).SpriteSheetRect);
+            else if (t is Lever)
+                _camera.DrawNode(new Scene2DNode(t.Texture, position), _spriteBatch, ((Lever)t).SpriteSheetRect);
+            else if (t is Mirror)
+            {
+                // Scene2DNode turns a sprite about its top-left corner, so that corner is placed
+                // where the turn leaves the middle of the sprite on the middle of the mirror.
+                float angle = MathHelper.ToRadians(((Mirror)t).Angle);
+                Vector2 half = new Vector2(t.Width / 2, t.Height / 2);
+                position += half - Vector2.Transform(half, Matrix.CreateRotationZ(angle));
+                _camera.DrawNode(new Scene2DNode(t.Texture, position), _spriteBatch, angle);
+            }
+            else
+                _camera.DrawNode(new Scene2DNode(t.Texture, position), _spriteBatch);
         }
     }
 }

@@ -52,15 +52,26 @@ namespace Clocktower.Tests
         }
 
         /// <summary>
-        /// Puts the player standing still on the floor of the current room at x.
+        /// Puts the player standing still at x on a floor whose top is at floor.
         /// </summary>
-        public void StandAt(int x)
+        public void StandAt(int x, int floor = 640)
         {
-            TickUntil(() => !Player.Gravity);
             Player.XPos = x;
+            Player.YPos = floor - Player.Height;
             Player.XSpeed = 0;
+            Player.YSpeed = 0;
+            Player.Gravity = false;
             Player._state = Player.States.standing;
             Tick();
+        }
+
+        /// <summary>
+        /// Goes to the room at (x, y) of the area, as its doors do.
+        /// </summary>
+        public Room Enter(int area, int x, int y)
+        {
+            EnterRoom(Areas[area], Areas[area].Rooms[x, y]);
+            return CurrentRoom;
         }
     }
 }
