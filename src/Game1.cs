@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -38,6 +40,7 @@ namespace Clocktower
         private Room _currentRoom;
 
         private bool _paused;
+        private bool _showMap;
         private KeyboardState _previousKeys;
 
         // The animation clock: milliseconds gathered towards the next step, and steps so far
@@ -83,6 +86,11 @@ namespace Clocktower
             get { return _paused; }
         }
 
+        internal bool ShowMap
+        {
+            get { return _showMap; }
+        }
+
         public Game1()
         {
             _graphics = new GraphicsDeviceManager(this);
@@ -101,7 +109,7 @@ namespace Clocktower
             _font = Content.Load<SpriteFont>("Font");
             _textures = new Dictionary<string, Texture2D>();
             foreach (string name in new[] { "Background", "BeamHorizontal", "BeamVertical", "Box", "Clock",
-                "Gate", "Lever", "Mirror", "Platform", "Player", "Switch", "Tile" })
+                "Door", "Gate", "Item", "Lever", "Mirror", "Pixel", "Platform", "Player", "Switch", "Tile" })
                 _textures[name] = Content.Load<Texture2D>(name);
 
             _camera = new Camera();
@@ -129,6 +137,8 @@ namespace Clocktower
             hall.Things.Add(new Lever(704, 576, false, _textures["Lever"], 0, 0, 0, true, 'M', mirror, mirror.ChangeAngle, 45, 'L'));
             hall.Source = new Beam(576, 0, _textures["BeamVertical"], 0, 0, 0, 3, 'S');
             hall.AnimationObjs.Add(new AnimationObjects(new Rectangle(160, 96, 64, 64), _textures["Clock"], 0, 0, 64, 4));
+            hall.Things.Add(new Item(896, 416, false, _textures["Item"], 'I'));
+            AddDoor(hall, new Rectangle(1120, 512, 96, 128), false, 0, new Vector2(1, 0), new Vector2(64, 417));
 
             Room gallery = NewRoom("Gallery", 2560);
             AddSolid(gallery, new Rectangle(0, 544, 640, 192));
@@ -142,12 +152,36 @@ namespace Clocktower
             Thing gate = new Thing(new Rectangle(1920, 224, 32, 320), true, _textures["Gate"], 'G');
             gallery.Things.Add(gate);
             gallery.Things.Add(new Switch(1600, 536, false, _textures["Switch"], 0, 0, 0, 10, true, 'W', gate, 'S', 3, 0));
+            AddDoor(gallery, new Rectangle(64, 416, 96, 128), false, 0, new Vector2(0, 0), new Vector2(1120, 513));
+            Door belfryDoor = AddDoor(gallery, new Rectangle(2368, 416, 96, 128), true, 1, new Vector2(0, 0), new Vector2(96, 513));
+            gallery.Triggers.Add(new Trigger(new Rectangle(2080, 224, 64, 320), new Vector2(1, 0), gallery.Things.IndexOf(belfryDoor), 'U'));
 
-            _areas = new Area[1];
+            Room belfry = NewRoom("Belfry", 1280);
+            AddSolid(belfry, new Rectangle(0, 640, 1280, 96));
+            AddSolid(belfry, new Rectangle(0, 0, 32, 640));
+            AddSolid(belfry, new Rectangle(1248, 0, 32, 640));
+            AddDoor(belfry, new Rectangle(96, 512, 96, 128), false, 0, new Vector2(1, 0), new Vector2(2368, 417));
+
+            _areas = new Area[2];
             _areas[0] = new Area(0);
             _areas[0].Rooms = new Room[2, 1];
             _areas[0].Rooms[0, 0] = hall;
             _areas[0].Rooms[1, 0] = gallery;
+            _areas[1] = new Area(1);
+            _areas[1].Rooms = new Room[1, 1];
+            _areas[1].Rooms[0, 0] = belfry;
+        }
+
+        /// <summary>
+        /// Adds a door to the room's Doors and Things, leading to the room at nextRoom of area
+        /// nextArea, where the player comes out at exitLoc.
+        /// </summary>
+        private Door AddDoor(Room room, Rectangle rect, bool locked, int nextArea, Vector2 nextRoom, Vector2 exitLoc)
+        {
+            Door door = new Door(nextRoom, locked, rect, false, _textures["Door"], 'D', exitLoc, nextArea);
+            room.Doors.Add(door);
+            room.Things.Add(door);
+            return door;
         }
 
         /// <summary>
@@ -201,6 +235,7 @@ namespace Clocktower
         {
             _currentArea = area;
             _currentRoom = room;
+            room.Visited = true;
             _player.collisionObj = room.Things;
             TraceBeams(room);
             FollowPlayer();
@@ -214,9 +249,11 @@ namespace Clocktower
             KeyboardState keys = Keyboard.GetState();
             if (keys.IsKeyDown(_player.PauseKey) && _previousKeys.IsKeyUp(_player.PauseKey))
                 _paused = !_paused;
+            if (keys.IsKeyDown(_player.MapKey) && _previousKeys.IsKeyUp(_player.MapKey))
+                _showMap = !_showMap;
             _previousKeys = keys;
 
-            if (!_paused)
+            if (!_paused && !_showMap)
             {
                 int milliseconds = gameTime.ElapsedGameTime.Milliseconds;
                 UpdateRoom(gameTime);
@@ -225,6 +262,7 @@ namespace Clocktower
                 Collide(before);
                 if (_player._state == Player.States.activating && _lastState != Player.States.activating)
                     Activate();
+                Touch();
                 FollowPlayer();
                 UpdateClock(milliseconds);
                 Animate(milliseconds);
@@ -292,14 +330,54 @@ namespace Clocktower
         }
 
         /// <summary>
-        /// The player has just started using: pulls each lever the player overlaps.
+        /// The player has just started using: goes through an unlocked door the player overlaps,
+        /// or else pulls each lever the player overlaps.
         /// </summary>
         private void Activate()
         {
+            foreach (Door d in _currentRoom.Doors)
+            {
+                if (!d.Locked && d.Size.Intersects(_player.Size))
+                {
+                    Area area = _areas[d.NextArea];
+                    _player.XPos = (int)d.ExitLoc.X;
+                    _player.YPos = (int)d.ExitLoc.Y;
+                    EnterRoom(area, area.Rooms[(int)d.NextRoom.X, (int)d.NextRoom.Y]);
+                    return;
+                }
+            }
             foreach (Thing t in _currentRoom.Things)
             {
                 if (t is Lever && t.Size.Intersects(_player.Size))
                     ((Lever)t).UpdateAction();
+            }
+        }
+
+        /// <summary>
+        /// Fires the untriggered triggers the player enters, and picks up the items the player
+        /// touches into the first free slots of the inventory, shown along the top of the screen.
+        /// </summary>
+        private void Touch()
+        {
+            foreach (Trigger t in _currentRoom.Triggers)
+            {
+                if (!t.Trigged && t.TriggerRect.Intersects(_player.Size))
+                {
+                    t.Trigged = true;
+                    if (t.EffectType == 'U')
+                        ((Door)_currentArea.Rooms[(int)t.RoomAffected.X, (int)t.RoomAffected.Y].Things[t.ObjAffected]).Locked = false;
+                }
+            }
+            foreach (Item item in _currentRoom.Things.OfType<Item>().ToList())
+            {
+                int slot = Array.IndexOf(_player.Inventory, null);
+                if (slot >= 0 && item.Size.Intersects(_player.Size))
+                {
+                    _player.Inventory[slot] = item;
+                    _currentRoom.Things.Remove(item);
+                    item.XPos = 16 + slot * (item.Width + 8);
+                    item.YPos = 16;
+                }
             }
         }
 
@@ -482,12 +560,43 @@ namespace Clocktower
                 DrawThing(t);
             _player.Draw(_spriteBatch, _font);
 
+            foreach (Item item in _player.Inventory)
+                if (item != null)
+                    item.Draw(_spriteBatch, 0);
             string time = _timer.TimeRemaining();
             _spriteBatch.DrawString(_font, time, new Vector2(SCREEN_WIDTH - _font.MeasureString(time).X - 16, 16), Color.White);
             if (_paused)
                 _spriteBatch.DrawString(_font, "Paused", new Vector2(SCREEN_WIDTH / 2 - 40, SCREEN_HEIGHT / 2), Color.White);
+            if (_showMap)
+                DrawMap();
             _spriteBatch.End();
             base.Draw(gameTime);
+        }
+
+        /// <summary>
+        /// Draws a cell for each room of the current area: dark until visited, light once
+        /// visited, gold for the current room.
+        /// </summary>
+        private void DrawMap()
+        {
+            const int CELL = 96;
+            Room[,] rooms = _currentArea.Rooms;
+            int left = (SCREEN_WIDTH - rooms.GetLength(0) * CELL) / 2;
+            int top = (SCREEN_HEIGHT - rooms.GetLength(1) * CELL) / 2;
+            _spriteBatch.Draw(_textures["Pixel"], new Rectangle(left - 16, top - 16, rooms.GetLength(0) * CELL + 24,
+                rooms.GetLength(1) * CELL + 24), Color.Black);
+            for (int x = 0; x < rooms.GetLength(0); x++)
+            {
+                for (int y = 0; y < rooms.GetLength(1); y++)
+                {
+                    Color colour = Color.DimGray;
+                    if (rooms[x, y] == _currentRoom)
+                        colour = Color.Gold;
+                    else if (rooms[x, y].Visited)
+                        colour = Color.LightGray;
+                    _spriteBatch.Draw(_textures["Pixel"], new Rectangle(left + x * CELL, top + y * CELL, CELL - 8, CELL - 8), colour);
+                }
+            }
         }
 
         private void DrawBeam(Beam b)

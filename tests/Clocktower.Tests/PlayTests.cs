@@ -111,14 +111,16 @@ namespace Clocktower.Tests
         }
 
         [Fact]
-        public void CameraStaysInsideARoomNoWiderThanTheScreen()
+        public void CameraFollowsThePlayerInsideTheRoom()
         {
             using (TestGame game = new TestGame())
             {
-                game.StandAt(1100);
-                TestGame.Hold(Keys.D);
-                for (int i = 0; i < 30; i++)
-                    game.Tick();
+                game.Enter(0, 1, 0);
+                game.StandAt(1300, 544);
+                Assert.Equal(new Vector2(1300 + 48 - 640, 0), game.Camera.CameraPosition);
+                game.StandAt(2400, 544);
+                Assert.Equal(new Vector2(2560 - 1280, 0), game.Camera.CameraPosition);
+                game.StandAt(64, 544);
                 Assert.Equal(Vector2.Zero, game.Camera.CameraPosition);
             }
         }
