@@ -101,7 +101,7 @@ namespace Clocktower
         }
 
         /// <summary>
-        /// Loads the art and the font, then builds the level and puts the player in the Hall.
+        /// Loads the art and the font, then starts play.
         /// </summary>
         protected override void LoadContent()
         {
@@ -111,11 +111,25 @@ namespace Clocktower
             foreach (string name in new[] { "Background", "BeamHorizontal", "BeamVertical", "Box", "Clock",
                 "Door", "Gate", "Item", "Lever", "Mirror", "Pixel", "Platform", "Player", "Switch", "Tile" })
                 _textures[name] = Content.Load<Texture2D>(name);
+            NewGame();
+        }
 
+        /// <summary>
+        /// Starts play from the beginning: the level as built, unpaused, the clock and the
+        /// animation clock at their start and the player falling into the Hall.
+        /// </summary>
+        internal void NewGame()
+        {
             _camera = new Camera();
             _player = new Player(120, 200, true, _textures["Player"], 0, 0, 0, _camera);
             _lastState = _player._state;
             _timer = new Timer(START_MINUTES);
+            _timeToWind = 0;
+            _dropThrough = null;
+            _animationTime = 0;
+            _framesElapsed = 0;
+            _paused = false;
+            _showMap = false;
             BuildLevel();
             EnterRoom(_areas[0], _areas[0].Rooms[0, 0]);
         }
@@ -382,14 +396,19 @@ namespace Clocktower
         }
 
         /// <summary>
-        /// Sets what the Player class leaves to its caller: landing on a solid's top, bumping a
-        /// head on its bottom, stopping or grabbing at its side, and falling off an edge.
+        /// Sets what the Player class leaves to its caller: landing on a solid's top, stopping,
+        /// pushing or grabbing at its side, and falling off an edge. A moving platform is solid
+        /// only from above.
         /// </summary>
         private void Collide(Rectangle before)
         {
             if (_player._state == Player.States.jumping && _player.YSpeed > 0 &&
                 _lastState != Player.States.jumping && _lastState != Player.States.falling)
-                _dropThrough = Support(before);
+            {
+                Thing under = Support(before);
+                if (under != null && under.ThingType == 'P')
+                    _dropThrough = under;
+            }
             if (_player.Gravity)
                 _player.PlatSpeed = 0;
 
@@ -407,11 +426,6 @@ namespace Clocktower
                 }
                 else if (t.ThingType == 'P')
                     continue;
-                else if (before.Top >= t.Size.Bottom)
-                {
-                    _player.YPos = t.Size.Bottom;
-                    _player.YSpeed = 0;
-                }
                 else if (t.Pushable && !_player.Gravity)
                     Push(t, before);
                 else

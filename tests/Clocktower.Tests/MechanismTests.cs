@@ -14,7 +14,7 @@ namespace Clocktower.Tests
         [Fact]
         public void PlatformBouncesAndCarriesThePlayerWhoCanDropThroughIt()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 Room gallery = game.Enter(0, 1, 0);
                 Platform platform = gallery.Things.OfType<Platform>().Single();
@@ -42,7 +42,7 @@ namespace Clocktower.Tests
                 game.TickUntil(() => !game.Player.Gravity);
                 Assert.Equal(672, game.Player.Size.Bottom);
                 Assert.Equal(0, game.Player.PlatSpeed);
-            }
+            });
         }
 
         [Theory]
@@ -50,7 +50,7 @@ namespace Clocktower.Tests
         [InlineData(-15, "00: 45: 220")]
         public void TimeLeverWindsTheClockOnceAPress(int seconds, string time)
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 Lever lever = game.CurrentRoom.Things.OfType<Lever>().Single(l => l.ChangeValue == seconds);
                 game.StandAt(lever.XPos - 40);
@@ -65,13 +65,13 @@ namespace Clocktower.Tests
                     game.Tick();
                 Assert.Equal(time, game.Clock.TimeRemaining());
                 Assert.False(lever.Pulled);
-            }
+            });
         }
 
         [Fact]
         public void MirrorLeverTurnsTheMirrorAndTheBeam()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 Mirror mirror = game.CurrentRoom.Things.OfType<Mirror>().Single();
                 Lever lever = game.CurrentRoom.Things.OfType<Lever>().Single(l => l.FirstAffected == mirror);
@@ -85,7 +85,7 @@ namespace Clocktower.Tests
                 Assert.Equal(135, mirror.Angle);
                 Assert.Equal('W', game.CurrentRoom.Beams.Single().BeamChar);
                 game.Render();
-            }
+            });
         }
 
         [Theory]
@@ -95,7 +95,7 @@ namespace Clocktower.Tests
         [InlineData(135, 'E', 640, 320, 640, 32)]
         public void BeamTurnsAtTheMirrorAndStopsAtAPlainThingOrTheRoomEdge(int turn, char direction, int x, int y, int width, int height)
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 Mirror mirror = game.CurrentRoom.Things.OfType<Mirror>().Single();
                 mirror.ChangeAngle(turn);
@@ -113,13 +113,13 @@ namespace Clocktower.Tests
                 Assert.Equal(y, beam.YPos);
                 Assert.Equal(width, beam.Width);
                 Assert.Equal(height, beam.Height);
-            }
+            });
         }
 
         [Fact]
         public void BoxIsPushedUntilASolidStopsIt()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 Room gallery = game.Enter(0, 1, 0);
                 Thing box = gallery.Things.Single(t => t.Pushable);
@@ -131,13 +131,13 @@ namespace Clocktower.Tests
                     game.Tick();
                 Assert.Equal(1696, box.Size.Right);
                 Assert.Equal(box.XPos, game.Player.Size.Right);
-            }
+            });
         }
 
         [Fact]
         public void WeightSwitchSlidesTheGateAndBringsItBack()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 Room gallery = game.Enter(0, 1, 0);
                 Switch weightSwitch = gallery.Things.OfType<Switch>().Single();
@@ -157,13 +157,13 @@ namespace Clocktower.Tests
                 Assert.True(gate.YPos <= 224 - 320);
                 game.TickUntil(() => weightSwitch.Active, 100);
                 Assert.Equal(224, gate.YPos);
-            }
+            });
         }
 
         [Fact]
         public void ClockAnimationSteps()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 AnimationObjects clock = game.CurrentRoom.AnimationObjs.Single();
                 game.Tick(80);
@@ -171,7 +171,7 @@ namespace Clocktower.Tests
                 game.Tick(80);
                 Assert.Equal((x + 64) % 256, clock.SpriteSheetRect.X);
                 Assert.Equal(64, clock.SpriteSheetRect.Width);
-            }
+            });
         }
     }
 }

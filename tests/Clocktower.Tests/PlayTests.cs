@@ -16,7 +16,7 @@ namespace Clocktower.Tests
         [Fact]
         public void StartOpensTheHallWherePlayerFallsAndLands()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 Assert.Equal(1280, game.GraphicsDevice.PresentationParameters.BackBufferWidth);
                 Assert.Equal(720, game.GraphicsDevice.PresentationParameters.BackBufferHeight);
@@ -29,40 +29,40 @@ namespace Clocktower.Tests
                 Assert.Equal(HALL_FLOOR, game.Player.Size.Bottom);
                 Assert.Equal(0, game.Player.YSpeed);
                 game.Render();
-            }
+            });
         }
 
         [Fact]
         public void RunTurnStopAndIdleFollowTheKeys()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 game.StandAt(200);
                 TestGame.Hold(Keys.D);
                 game.Tick();
                 Assert.Equal(Player.States.starting, game.Player._state);
-                game.TickUntil(() => game.Player._state == Player.States.running, 100);
-                game.Tick(100);
+                game.TickUntil(() => game.Player._state == Player.States.running, TestGame.ANIMATION_STEP);
+                game.Tick(TestGame.ANIMATION_STEP);
                 Assert.Equal(384, game.Player.YOffset);
                 Assert.True(game.Player.XPos > 200);
 
                 TestGame.Hold(Keys.A);
                 game.Tick();
                 Assert.Equal(Player.States.turning, game.Player._state);
-                game.TickUntil(() => game.Player._orientation == Player.Orientations.left, 100);
+                game.TickUntil(() => game.Player._orientation == Player.Orientations.left, TestGame.ANIMATION_STEP);
                 Assert.Equal(2016, game.Player.XOffset);
 
                 TestGame.Hold();
                 game.TickUntil(() => game.Player._state == Player.States.stopping);
-                game.TickUntil(() => game.Player._state == Player.States.standing, 100);
-                game.TickUntil(() => game.Player._state == Player.States.idling, 100);
-            }
+                game.TickUntil(() => game.Player._state == Player.States.standing, TestGame.ANIMATION_STEP);
+                game.TickUntil(() => game.Player._state == Player.States.idling, TestGame.ANIMATION_STEP);
+            });
         }
 
         [Fact]
         public void JumpLandsAndWalkingOffAnEdgeFalls()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 game.StandAt(200);
                 TestGame.Hold(Keys.W);
@@ -82,13 +82,13 @@ namespace Clocktower.Tests
                 Assert.Equal(Player.States.falling, game.Player._state);
                 game.TickUntil(() => !game.Player.Gravity);
                 Assert.Equal(HALL_FLOOR, game.Player.Size.Bottom);
-            }
+            });
         }
 
         [Fact]
         public void LedgeIsGrabbedAndClimbed()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 game.StandAt(BLOCK_LEFT - 300);
                 TestGame.Hold(Keys.D);
@@ -99,7 +99,7 @@ namespace Clocktower.Tests
                 Assert.Equal(BLOCK_TOP, game.Player.YPos);
 
                 TestGame.Hold();
-                game.TickUntil(() => game.Player.CurrentFrames == 3, 100);
+                game.TickUntil(() => game.Player.CurrentFrames == 3, TestGame.ANIMATION_STEP);
                 Assert.Equal(BLOCK_TOP, game.Player.YPos);
                 TestGame.Hold(Keys.W);
                 game.Tick();
@@ -107,13 +107,13 @@ namespace Clocktower.Tests
                 TestGame.Hold(Keys.D);
                 game.TickUntil(() => !game.Player.Gravity);
                 Assert.Equal(BLOCK_TOP, game.Player.Size.Bottom);
-            }
+            });
         }
 
         [Fact]
         public void CameraFollowsThePlayerInsideTheRoom()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 game.Enter(0, 1, 0);
                 game.StandAt(1300, 544);
@@ -122,13 +122,13 @@ namespace Clocktower.Tests
                 Assert.Equal(new Vector2(2560 - 1280, 0), game.Camera.CameraPosition);
                 game.StandAt(64, 544);
                 Assert.Equal(Vector2.Zero, game.Camera.CameraPosition);
-            }
+            });
         }
 
         [Fact]
         public void ClockCountsDownByTheTicksTime()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 game.Clock.MinutesRemaining = 1;
                 game.Clock.SecondsRemaining = 0;
@@ -136,13 +136,13 @@ namespace Clocktower.Tests
                 game.Tick(100);
                 Assert.Equal("01: 00: 399", game.Clock.TimeRemaining());
                 game.Render();
-            }
+            });
         }
 
         [Fact]
         public void PauseStopsEverythingUntilPressedAgain()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 TestGame.Hold(Keys.P);
                 game.Tick();
@@ -158,13 +158,13 @@ namespace Clocktower.Tests
                 TestGame.Hold(Keys.P);
                 game.Tick();
                 Assert.False(game.Paused);
-            }
+            });
         }
 
         [Fact]
         public void LightGoesOutPlayerFaintsAndRecoversWhenTheClockStartsAgain()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 game.StandAt(200);
                 game.Clock.MinutesRemaining = 0;
@@ -178,13 +178,13 @@ namespace Clocktower.Tests
                 Assert.Equal(0, game.Player.XSpeed);
                 Assert.Equal(Player.States.fainting, game.Player._state);
 
-                game.TickUntil(() => game.Camera.Colour.R > 100, 100);
+                game.TickUntil(() => game.Camera.Colour.R > 100, TestGame.ANIMATION_STEP);
                 Assert.Equal(Game1.START_MINUTES, game.Clock.MinutesRemaining);
                 game.Tick();
                 Assert.Equal(Player.States.recovering, game.Player._state);
                 TestGame.Hold();
-                game.TickUntil(() => game.Player._state == Player.States.standing, 100);
-            }
+                game.TickUntil(() => game.Player._state == Player.States.standing, TestGame.ANIMATION_STEP);
+            });
         }
     }
 }

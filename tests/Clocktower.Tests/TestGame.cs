@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -14,13 +17,63 @@ namespace Clocktower.Tests
     /// </summary>
     internal class TestGame : Game1
     {
+        // Milliseconds of a tick that steps the animation clock exactly once
+        public const int ANIMATION_STEP = 80;
+
         private static readonly MethodInfo SetKeys =
             typeof(Keyboard).GetMethod("SetKeys", BindingFlags.Static | BindingFlags.NonPublic);
 
-        public TestGame()
+        // The one game of the test run, made and played on one thread: SDL and OpenGL keep their
+        // state per thread, and SDL now and then hangs for good in disposing a game's window.
+        private static readonly BlockingCollection<Action> Work = new BlockingCollection<Action>();
+        private static TestGame _game;
+
+        static TestGame()
         {
-            Hold();
+            Thread thread = new Thread(() =>
+            {
+                foreach (Action action in Work.GetConsumingEnumerable())
+                    action();
+            });
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        private TestGame()
+        {
             RunOneFrame();
+        }
+
+        /// <summary>
+        /// Runs a test's body on the game's thread with play started anew and one tick run, as
+        /// when the program starts, and passes on its failure.
+        /// </summary>
+        public static void Play(Action<TestGame> body)
+        {
+            ExceptionDispatchInfo failure = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                Work.Add(() =>
+                {
+                    try
+                    {
+                        Hold();
+                        if (_game == null)
+                            _game = new TestGame();
+                        _game.NewGame();
+                        _game.Tick();
+                        body(_game);
+                    }
+                    catch (Exception e)
+                    {
+                        failure = ExceptionDispatchInfo.Capture(e);
+                    }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            if (failure != null)
+                failure.Throw();
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace Clocktower.Tests
         private static void Use(TestGame game)
         {
             TestGame.Hold();
-            game.TickUntil(() => game.Player._state == Player.States.standing, 100);
+            game.TickUntil(() => game.Player._state == Player.States.standing, TestGame.ANIMATION_STEP);
             TestGame.Hold(Keys.E);
             game.Tick();
             TestGame.Hold();
@@ -25,7 +25,7 @@ namespace Clocktower.Tests
         [Fact]
         public void DoorsLeadBetweenRoomsAndALockedDoorStaysShut()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 Room hall = game.CurrentRoom;
                 Room gallery = game.Areas[0].Rooms[1, 0];
@@ -58,13 +58,13 @@ namespace Clocktower.Tests
                 Use(game);
                 Assert.Same(hall, game.CurrentRoom);
                 Assert.Equal('S', hall.Beams.Single().BeamChar);
-            }
+            });
         }
 
         [Fact]
         public void TriggerUnlocksTheBelfryDoorOnlyOnce()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 Room gallery = game.Enter(0, 1, 0);
                 Trigger trigger = gallery.Triggers.Single();
@@ -82,13 +82,13 @@ namespace Clocktower.Tests
                 game.StandAt(trigger.TriggerRect.X - 200, GALLERY_FLOOR);
                 game.StandAt(trigger.TriggerRect.X, GALLERY_FLOOR);
                 Assert.True(door.Locked);
-            }
+            });
         }
 
         [Fact]
         public void MapShowsTheAreasRoomsAndPausesThePlay()
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 TestGame.Hold(Keys.M);
                 game.Tick();
@@ -107,7 +107,7 @@ namespace Clocktower.Tests
                 TestGame.Hold(Keys.M);
                 game.Tick();
                 Assert.False(game.ShowMap);
-            }
+            });
         }
 
         [Theory]
@@ -115,7 +115,7 @@ namespace Clocktower.Tests
         [InlineData(5, -1)]
         public void ItemGoesIntoTheFirstFreeSlot(int itemsHeld, int slot)
         {
-            using (TestGame game = new TestGame())
+            TestGame.Play(game =>
             {
                 Item item = game.CurrentRoom.Things.OfType<Item>().Single();
                 for (int i = 0; i < itemsHeld; i++)
@@ -129,7 +129,7 @@ namespace Clocktower.Tests
                 }
                 Assert.Same(item, game.Player.Inventory[slot]);
                 Assert.DoesNotContain(item, game.CurrentRoom.Things);
-            }
+            });
         }
     }
 }
