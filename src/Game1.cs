@@ -243,7 +243,8 @@ namespace Clocktower
         }
 
         /// <summary>
-        /// Makes the room the current one: the player collides with its Things.
+        /// Makes the room the current one: it is marked visited, the player collides with its
+        /// Things, its beam is traced and the camera follows the player in it.
         /// </summary>
         internal void EnterRoom(Area area, Room room)
         {
