@@ -43,6 +43,9 @@ namespace Clocktower
         private bool _showMap;
         private KeyboardState _previousKeys;
 
+        // The part of a millisecond that the ticks so far have run past the clock's whole ones
+        private double _clockFraction;
+
         // The animation clock: milliseconds gathered towards the next step, and steps so far
         private int _animationTime;
         private int _framesElapsed;
@@ -125,6 +128,7 @@ namespace Clocktower
             _lastState = _player._state;
             _timer = new Timer(START_MINUTES);
             _timeToWind = 0;
+            _clockFraction = 0;
             _dropThrough = null;
             _animationTime = 0;
             _framesElapsed = 0;
@@ -270,7 +274,9 @@ namespace Clocktower
 
             if (!_paused && !_showMap)
             {
-                int milliseconds = gameTime.ElapsedGameTime.Milliseconds;
+                _clockFraction += gameTime.ElapsedGameTime.TotalMilliseconds;
+                int milliseconds = (int)_clockFraction;
+                _clockFraction -= milliseconds;
                 UpdateRoom(gameTime);
                 Rectangle before = _player.Size;
                 _player.Move();

@@ -35,10 +35,10 @@ namespace Clocktower
 
         public void Draw(SpriteBatch spriteBatch, int frame)
         {
-            // Frame n is found by stepping both right and down by n cells plus n gaps of Interval
-            // from the offsets.
+            // Frame n is found by stepping right by n cells plus n gaps of Interval from the
+            // offsets, along one row.
             int X = XOffset + frame * Width + frame * Interval;
-            int Y = YOffset + frame * Height + frame * Interval;
+            int Y = YOffset;
             Rectangle rect = new Rectangle(X, Y, Width, Height);
             spriteBatch.Draw(Texture, Size, rect, Color.White);
         }

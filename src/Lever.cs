@@ -122,12 +122,13 @@ namespace Clocktower
             if (_goBack)
             {
                 // The step is framesElapsed % 3, which is 0, 1 or 2. A multiple of 3 frames
-                // elapsed therefore leaves the frame unchanged.
-                _currentFrame -= framesElapsed % 3;
+                // elapsed therefore leaves the frame unchanged. The frame stops at 0 and at 2, so
+                // a step of 2 from frame 1 still turns and ends the animation.
+                _currentFrame = System.Math.Max(_currentFrame - framesElapsed % 3, 0);
             }
             else
             {
-                _currentFrame += framesElapsed % 3;
+                _currentFrame = System.Math.Min(_currentFrame + framesElapsed % 3, 2);
             }
             // Each frame is the next tile-wide column to the right on the sprite sheet.
             _spriteSheetRect = new Rectangle(XOffset + _currentFrame * Tile.TILE_SIZE, YOffset, Tile.TILE_SIZE, 2 * Tile.TILE_SIZE);

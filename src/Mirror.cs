@@ -53,15 +53,18 @@ namespace Clocktower
         {
             if (CanChange)
             {
-                // Change counts down by Increment, so a pending change that is not a multiple of
-                // Increment steps past zero and keeps turning.
+                // Change counts toward zero by Increment, or by what is left when that is less,
+                // turning the mirror back for a negative change.
                 if (Change != 0)
                 {
                     Changing = true;
-                    Angle += Increment;
-                    Change = Change - Increment;
+                    int step = System.Math.Sign(Change) * System.Math.Min(Increment, System.Math.Abs(Change));
+                    Angle += step;
+                    Change = Change - step;
                     if (Angle >= 180)
                         Angle %= 180;
+                    else if (Angle < 0)
+                        Angle += 180;
                 }
                 else
                     Changing = false;

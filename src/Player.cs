@@ -233,11 +233,10 @@ namespace Clocktower
         }
 
         /// <summary>
-        /// This overload never sets the camera, map or pause keys; Draw and the light checks in
-        /// UpdateState use the camera.
+        /// Starts with the given speeds; Draw and the light checks in UpdateState use the camera.
         /// </summary>
-        public Player(int nxPos, int nyPos, int nxSpeed, int nySpeed, bool nSolid, Texture2D nText, int nXOffset, int nYOffset, int nInterval) :
-            base(nxPos, nyPos,nSolid,nText,nXOffset,nYOffset,nInterval)
+        public Player(int nxPos, int nyPos, int nxSpeed, int nySpeed, bool nSolid, Texture2D nText, int nXOffset, int nYOffset, int nInterval, Camera camera) :
+            base(nxPos, nyPos, nxSpeed, nySpeed, nSolid,nText,nXOffset,nYOffset,nInterval)
         {
             Width = 96;
             Height = 127;
@@ -253,6 +252,9 @@ namespace Clocktower
             RightKey = Keys.D;
             UseKey = Keys.E;
             DownKey = Keys.S;
+            MapKey = Keys.M;
+            PauseKey = Keys.P;
+            _camera = camera;
         }
         public void Draw(SpriteBatch spriteBatch, SpriteFont debug)
         {

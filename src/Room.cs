@@ -272,9 +272,14 @@ namespace Clocktower
 
                                             // The child beam is traced to completion before this
                                             // beam is cut back. This makes the whole path
-                                            // depth-first and recursive, one call per mirror hit.
-                                            Beams.Add(newBeam);
-                                            FindBeamPath(newBeam, horizontal, vertical);
+                                            // depth-first and recursive, one call per mirror hit. A
+                                            // mirror that has already sent a beam this way sends it
+                                            // no more, so a ring of mirrors ends the path.
+                                            if (!Beams.Exists(x => x.StartingPos == newBeam.StartingPos && x.BeamChar == newBeam.BeamChar))
+                                            {
+                                                Beams.Add(newBeam);
+                                                FindBeamPath(newBeam, horizontal, vertical);
+                                            }
                                         }
                                     }
 
@@ -379,8 +384,11 @@ namespace Clocktower
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos - 4 * Tile.TILE_SIZE, vertical, 0, 0, 0, 3, 'N');
                                             } // else if (temp.Angle == 135)
 
-                                            Beams.Add(newBeam);
-                                            FindBeamPath(newBeam, horizontal, vertical);
+                                            if (!Beams.Exists(x => x.StartingPos == newBeam.StartingPos && x.BeamChar == newBeam.BeamChar))
+                                            {
+                                                Beams.Add(newBeam);
+                                                FindBeamPath(newBeam, horizontal, vertical);
+                                            }
                                         }
                                     }
 
@@ -486,8 +494,11 @@ namespace Clocktower
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos + t.Height, vertical, 0, 0, 0, 3, 'S');
                                             } // else if (temp.Angle == 135)
 
-                                            Beams.Add(newBeam);
-                                            FindBeamPath(newBeam, horizontal, vertical);
+                                            if (!Beams.Exists(x => x.StartingPos == newBeam.StartingPos && x.BeamChar == newBeam.BeamChar))
+                                            {
+                                                Beams.Add(newBeam);
+                                                FindBeamPath(newBeam, horizontal, vertical);
+                                            }
                                         }
                                     }
 
@@ -508,7 +519,10 @@ namespace Clocktower
                     }
                     else
                     {
+                        // The left edge is pinned to 0 and the width cut by as much, so the right
+                        // edge stays at the beam's origin.
                         b.Finding = false;
+                        b.Width = b.Width + b.XPos;
                         b.XPos = 0;
                     }
                 } // else if (b.BeamChar == 'W')
@@ -592,8 +606,11 @@ namespace Clocktower
                                                 newBeam = new Beam(t.XPos + t.Width, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 3, 'E');
                                             } // else if (temp.Angle == 135)
 
-                                            Beams.Add(newBeam);
-                                            FindBeamPath(newBeam, horizontal, vertical);
+                                            if (!Beams.Exists(x => x.StartingPos == newBeam.StartingPos && x.BeamChar == newBeam.BeamChar))
+                                            {
+                                                Beams.Add(newBeam);
+                                                FindBeamPath(newBeam, horizontal, vertical);
+                                            }
                                         }
                                     }
 
@@ -614,11 +631,11 @@ namespace Clocktower
                     }
                     else
                     {
-                        // At the top of the room the top edge is pinned to 0, and the tile added
-                        // this pass is taken back off the height.
+                        // At the top of the room the top edge is pinned to 0 and the height cut by
+                        // as much, so the bottom edge stays at the beam's origin.
                         b.Finding = false;
+                        b.Height = b.Height + b.YPos;
                         b.YPos = 0;
-                        b.Height = b.Height - Tile.TILE_SIZE;
                     }
                 } // else if (b.BeamChar == 'N')
             } // while (b.Finding)

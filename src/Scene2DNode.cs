@@ -23,11 +23,7 @@ namespace Clocktower
 
         public void Draw(SpriteBatch spriteBatch, Vector2 drawPosition, Color colour)
         {
-            try
-            {
-                spriteBatch.Draw(texture, drawPosition, colour);
-            }
-            catch { }
+            spriteBatch.Draw(texture, drawPosition, colour);
         }
 
         public void Draw(SpriteBatch spriteBatch, Vector2 drawPosition, Rectangle spriteShtRect, Color colour)

@@ -318,11 +318,10 @@ namespace Clocktower
         #endregion
         public void Draw(SpriteBatch spriteBatch, int frame)
         {
-            // Frames step diagonally: each frame moves both X and Y by one cell plus Interval.
-            // With Width 32, Height 32 and Interval 2, frame 3 starts at (XOffset+102,
-            // YOffset+102).
+            // Frames sit along one row: each frame moves X by one cell plus Interval. With Width
+            // 32 and Interval 2, frame 3 starts at (XOffset+102, YOffset).
             Rectangle _spriteSheetRectangle = new Rectangle(XOffset + frame * Width + frame * Interval,
-                                                YOffset + frame * Height + frame * Interval,
+                                                YOffset,
                                                 Width,
                                                 Height);
             spriteBatch.Draw(Texture, Size, _spriteSheetRectangle, Color.White);

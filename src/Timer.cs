@@ -41,14 +41,13 @@ namespace Clocktower
         //returns false if entire timer has gone down completely
         public bool DecreaseTimer(int millis)
         {
-            // Subtracts one more than the elapsed time, so DecreaseTimer(16) takes 17 ms off. Any
-            // underflow borrows exactly one second and resets milliseconds to 999, however far
-            // below zero the value went.
-            _millisecondsRemaining -= (millis + 1);
+            // Subtracts the elapsed time, so DecreaseTimer(16) takes 16 ms off. Any underflow
+            // borrows one second and carries what went below zero.
+            _millisecondsRemaining -= millis;
             if (_millisecondsRemaining < 0)
             {
                 _secondsRemaining--;
-                _millisecondsRemaining = 999;
+                _millisecondsRemaining += 1000;
                 if (_secondsRemaining < 0)
                 {
                     _minutesRemaining--;
@@ -85,13 +84,13 @@ namespace Clocktower
             // returns amount minus increments if that is not negative.
             if (amount > 0 && amount - increments >= 0)
             {
-                // A step can take more than one second, but any underflow still resets seconds to
-                // 59 after borrowing one minute. The rest of the step is not carried over.
+                // A step can take more than one second; any underflow borrows one minute and
+                // carries the rest of the step.
                 _secondsRemaining = _secondsRemaining - increments; 
                 if (_secondsRemaining < 0)
                 {
                     _minutesRemaining--;
-                    _secondsRemaining = 59;
+                    _secondsRemaining += 60;
                     if (_minutesRemaining < 0)
                     {
                         _minutesRemaining = 0;
@@ -113,7 +112,7 @@ namespace Clocktower
                     if (_secondsRemaining < 0)
                     {
                         _minutesRemaining--;
-                        _secondsRemaining = 59;
+                        _secondsRemaining += 60;
                         if (_minutesRemaining < 0)
                         {
                             _minutesRemaining = 0;
@@ -143,11 +142,10 @@ namespace Clocktower
             if (amount > 0 && amount - increments >= 0)
             {
                 _secondsRemaining = _secondsRemaining + increments;
-                // Overflow resets seconds to 0 and adds one minute, so any seconds past 60 are not
-                // carried.
+                // Overflow adds one minute and carries the seconds past 60.
                 if (_secondsRemaining > 59)
                 {
-                    _secondsRemaining = 0;
+                    _secondsRemaining -= 60;
                     _minutesRemaining++;
                 }
             }
@@ -156,12 +154,11 @@ namespace Clocktower
             {
                 if (amount - increments < 0)
                 {
-                    // Unlike the decrease, the final step adds one second rather than the leftover
-                    // amount.
-                    _secondsRemaining +=  1;
+                    // As in the decrease, the final step adds only the leftover amount.
+                    _secondsRemaining +=  amount;
                     if (_secondsRemaining > 59)
                     {
-                        _secondsRemaining = 0;
+                        _secondsRemaining -= 60;
                         _minutesRemaining++;
                     }
                     _increasingFaster = false;

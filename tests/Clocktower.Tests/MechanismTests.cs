@@ -1,4 +1,6 @@
 using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -46,8 +48,8 @@ namespace Clocktower.Tests
         }
 
         [Theory]
-        [InlineData(30, "01: 30: 220")]
-        [InlineData(-15, "00: 45: 220")]
+        [InlineData(30, "01: 30: 260")]
+        [InlineData(-15, "00: 45: 260")]
         public void TimeLeverWindsTheClockOnceAPress(int seconds, string time)
         {
             TestGame.Play(game =>
@@ -64,6 +66,22 @@ namespace Clocktower.Tests
                 for (int i = 1; i < 40; i++)
                     game.Tick();
                 Assert.Equal(time, game.Clock.TimeRemaining());
+                Assert.False(lever.Pulled);
+            });
+        }
+
+        [Fact]
+        public void LeverAnimationTurnsAndEndsWhateverTheStep()
+        {
+            TestGame.Play(game =>
+            {
+                Lever lever = game.CurrentRoom.Things.OfType<Lever>().First();
+                lever.Pulled = true;
+                lever.MoveLever(1);
+                lever.MoveLever(2);
+                Assert.Equal(64, lever.SpriteSheetRect.X);
+                lever.MoveLever(2);
+                Assert.Equal(0, lever.SpriteSheetRect.X);
                 Assert.False(lever.Pulled);
             });
         }
@@ -93,6 +111,7 @@ namespace Clocktower.Tests
         [InlineData(45, 'W', 0, 320, 544, 32)]
         [InlineData(90, ' ', 0, 0, 0, 0)]
         [InlineData(135, 'E', 640, 320, 640, 32)]
+        [InlineData(-45, 'E', 640, 320, 640, 32)]
         public void BeamTurnsAtTheMirrorAndStopsAtAPlainThingOrTheRoomEdge(int turn, char direction, int x, int y, int width, int height)
         {
             TestGame.Play(game =>
@@ -113,6 +132,40 @@ namespace Clocktower.Tests
                 Assert.Equal(y, beam.YPos);
                 Assert.Equal(width, beam.Width);
                 Assert.Equal(height, beam.Height);
+            });
+        }
+
+        [Theory]
+        [InlineData('N', 100, 0, 32, 228)]
+        [InlineData('W', 0, 100, 228, 32)]
+        public void BeamStoppedByTheRoomsTopOrLeftEdgeStillReachesItsOrigin(char direction, int x, int y, int width, int height)
+        {
+            TestGame.Play(game =>
+            {
+                Room room = new Room("Test");
+                room.Size = new Vector2(1280, 720);
+                Texture2D texture = game.CurrentRoom.Source.Texture;
+                Beam beam = new Beam(100, 100, texture, 0, 0, 0, 3, direction);
+                room.FindBeamPath(beam, texture, texture);
+                Assert.Equal(new Rectangle(x, y, width, height), beam.Size);
+            });
+        }
+
+        [Fact]
+        public void BeamPathEndsInARingOfMirrors()
+        {
+            TestGame.Play(game =>
+            {
+                Room room = new Room("Test");
+                room.Size = new Vector2(1280, 720);
+                Texture2D mirror = game.CurrentRoom.Things.OfType<Mirror>().Single().Texture;
+                room.Things.Add(new Mirror(200, 400, mirror, 0, 0, 0, 45));
+                room.Things.Add(new Mirror(600, 400, mirror, 0, 0, 0, 135));
+                room.Things.Add(new Mirror(600, 100, mirror, 0, 0, 0, 45));
+                room.Things.Add(new Mirror(200, 100, mirror, 0, 0, 0, 135));
+                Texture2D texture = game.CurrentRoom.Source.Texture;
+                room.FindBeamPath(new Beam(232, 250, texture, 0, 0, 0, 3, 'S'), texture, texture);
+                Assert.Equal("ENWS", new string(room.Beams.Select(b => b.BeamChar).ToArray()));
             });
         }
 

@@ -134,7 +134,7 @@ namespace Clocktower.Tests
                 game.Clock.SecondsRemaining = 0;
                 game.Clock.MillisecondsRemaining = 500;
                 game.Tick(100);
-                Assert.Equal("01: 00: 399", game.Clock.TimeRemaining());
+                Assert.Equal("01: 00: 400", game.Clock.TimeRemaining());
                 game.Render();
             });
         }

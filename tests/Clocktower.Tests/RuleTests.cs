@@ -1,3 +1,4 @@
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -38,6 +39,26 @@ namespace Clocktower.Tests
                 TestGame.Hold();
                 game.TickUntil(() => !game.Player.Gravity);
                 Assert.Equal(640, game.Player.Size.Bottom);
+            });
+        }
+
+        [Fact]
+        public void PlayerFromTheSecondConstructorRunsAndDrawsThroughTheCamera()
+        {
+            TestGame.Play(game =>
+            {
+                Player player = new Player(200, 513, 0, 0, true, game.Player.Texture, 0, 0, 0, game.Camera);
+                player.Gravity = false;
+                player._state = Player.States.standing;
+                TestGame.Hold(Keys.D);
+                player.Move();
+                Assert.Equal(Player.States.starting, player._state);
+                using (SpriteBatch batch = new SpriteBatch(game.GraphicsDevice))
+                {
+                    batch.Begin();
+                    player.Draw(batch, null);
+                    batch.End();
+                }
             });
         }
 

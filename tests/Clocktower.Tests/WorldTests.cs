@@ -1,5 +1,6 @@
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -107,6 +108,32 @@ namespace Clocktower.Tests
                 TestGame.Hold(Keys.M);
                 game.Tick();
                 Assert.False(game.ShowMap);
+            });
+        }
+
+        [Fact]
+        public void ItemAndThingDrawTheirFrameFromOneRow()
+        {
+            TestGame.Play(game =>
+            {
+                using (Texture2D sheet = new Texture2D(game.GraphicsDevice, 2, 2))
+                using (RenderTarget2D target = new RenderTarget2D(game.GraphicsDevice, 2, 1))
+                using (SpriteBatch batch = new SpriteBatch(game.GraphicsDevice))
+                {
+                    sheet.SetData(new[] { Color.Red, Color.Green, Color.Blue, Color.Yellow });
+                    Item item = new Item(0, 0, false, sheet, 0, 0, 0);
+                    Thing thing = new Thing(1, 0, false, sheet, 0, 0, 0);
+                    item.Width = item.Height = thing.Width = thing.Height = 1;
+                    game.GraphicsDevice.SetRenderTarget(target);
+                    batch.Begin(samplerState: SamplerState.PointClamp);
+                    item.Draw(batch, 1);
+                    thing.Draw(batch, 1);
+                    batch.End();
+                    game.GraphicsDevice.SetRenderTarget(null);
+                    Color[] pixels = new Color[2];
+                    target.GetData(pixels);
+                    Assert.Equal(new[] { Color.Green, Color.Green }, pixels);
+                }
             });
         }
 
