@@ -188,13 +188,13 @@ namespace Clocktower
                             {
                                 if (t is Mirror)
                                 {
-                                    Mirror temp = (Mirror)t;
+                                    Mirror mirror = (Mirror)t;
                                     // A south beam is turned only by mirrors in the 80-100, 35-55
                                     // or 125-145 degree bands. Any other mirror angle blocks it
                                     // like a plain object.
-                                    if ((temp.Angle >= 80 && temp.Angle <= 100) || 
-                                        (temp.Angle >= 35 && temp.Angle <= 55) || 
-                                        (temp.Angle >= 125 && temp.Angle <= 145))
+                                    if ((mirror.Angle >= 80 && mirror.Angle <= 100) || 
+                                        (mirror.Angle >= 35 && mirror.Angle <= 55) || 
+                                        (mirror.Angle >= 125 && mirror.Angle <= 145))
                                     {
                                         // Only a beam at visibility 3 spawns a further beam, so a
                                         // path keeps branching only while each mirror it meets
@@ -209,7 +209,7 @@ namespace Clocktower
                                             Beam newBeam = b;
 
                                             // Beam goes south, up
-                                            if (temp.Angle >= 80 && temp.Angle < 85 || temp.Angle <= 100 && temp.Angle > 95)
+                                            if (mirror.Angle >= 80 && mirror.Angle < 85 || mirror.Angle <= 100 && mirror.Angle > 95)
                                             {  
                                                 // A new south beam starts at the mirror's bottom
                                                 // edge, one tile in from its left side.
@@ -217,58 +217,58 @@ namespace Clocktower
                                             }
 
                                             // Beam goes south, down
-                                            else if (temp.Angle >= 85 && temp.Angle < 90 || temp.Angle <= 95 && temp.Angle > 90)
+                                            else if (mirror.Angle >= 85 && mirror.Angle < 90 || mirror.Angle <= 95 && mirror.Angle > 90)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos + t.Height, vertical, 0, 0, 0, 2, 'S');
-                                            } // (temp.Angle >= 85 && temp.Angle < 90 || temp.Angle <= 95 && temp.Angle > 90)
+                                            } // (mirror.Angle >= 85 && mirror.Angle < 90 || mirror.Angle <= 95 && mirror.Angle > 90)
 
                                             // Beam ends at mirror
-                                            else if (temp.Angle == 90)
+                                            else if (mirror.Angle == 90)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos + t.Height, vertical, 0, 0, 0, 3, 'S');
                                             }
 
                                             // Beam goes east, up
-                                            else if (temp.Angle >= 35 && temp.Angle < 40 || temp.Angle <= 55 && temp.Angle > 50)
+                                            else if (mirror.Angle >= 35 && mirror.Angle < 40 || mirror.Angle <= 55 && mirror.Angle > 50)
                                             {
                                                 // A new east beam starts at the mirror's right edge,
                                                 // one tile down from its top.
                                                 newBeam = new Beam(t.XPos + t.Width, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 1, 'E');
-                                            } // (temp.Angle >= 35 && temp.Angle < 40 || temp.Angle <= 55 && temp.Angle > 50)
+                                            } // (mirror.Angle >= 35 && mirror.Angle < 40 || mirror.Angle <= 55 && mirror.Angle > 50)
 
                                             // Beam goes east, down
-                                            else if (temp.Angle >= 40 && temp.Angle < 45 || temp.Angle <= 50 && temp.Angle > 45)
+                                            else if (mirror.Angle >= 40 && mirror.Angle < 45 || mirror.Angle <= 50 && mirror.Angle > 45)
                                             {
                                                 newBeam = new Beam(t.XPos + t.Width, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 2, 'E');
-                                            } // (temp.Angle >= 40 && temp.Angle < 45 || temp.Angle <= 50 && temp.Angle > 45)
+                                            } // (mirror.Angle >= 40 && mirror.Angle < 45 || mirror.Angle <= 50 && mirror.Angle > 45)
 
                                             // Beam ends at mirror
-                                            else if (temp.Angle == 45)
+                                            else if (mirror.Angle == 45)
                                             {
                                                 newBeam = new Beam(t.XPos + t.Width, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 3, 'E');
-                                            } // if (temp.Angle == 45)
+                                            } // if (mirror.Angle == 45)
 
                                             // Beam goes west, up
-                                            else if (temp.Angle >= 125 && temp.Angle < 130 || temp.Angle <= 145 && temp.Angle > 140)
+                                            else if (mirror.Angle >= 125 && mirror.Angle < 130 || mirror.Angle <= 145 && mirror.Angle > 140)
                                             {
                                                 // A new west beam is built with its left edge 4
                                                 // tiles left of the mirror. Its default width is 4
                                                 // tiles, so its right edge meets the mirror's left
                                                 // edge.
                                                 newBeam = new Beam(t.XPos - 4 * Tile.TILE_SIZE, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 1, 'W');
-                                            } // (temp.Angle >= 125 && temp.Angle < 130 || temp.Angle <= 145 && temp.Angle > 140)
+                                            } // (mirror.Angle >= 125 && mirror.Angle < 130 || mirror.Angle <= 145 && mirror.Angle > 140)
 
                                             // Beam goes west, down
-                                            else if (temp.Angle >= 130 && temp.Angle < 135 || temp.Angle <= 140 && temp.Angle > 135)
+                                            else if (mirror.Angle >= 130 && mirror.Angle < 135 || mirror.Angle <= 140 && mirror.Angle > 135)
                                             {
                                                 newBeam = new Beam(t.XPos - 4 * Tile.TILE_SIZE, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 2, 'W');
-                                            } // (temp.Angle >= 130 && temp.Angle < 135 || temp.Angle <= 140 && temp.Angle > 135)
+                                            } // (mirror.Angle >= 130 && mirror.Angle < 135 || mirror.Angle <= 140 && mirror.Angle > 135)
 
                                             // Beam ends at mirror
-                                            else if (temp.Angle == 135)
+                                            else if (mirror.Angle == 135)
                                             {
                                                 newBeam = new Beam(t.XPos - 4 * Tile.TILE_SIZE, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 3, 'W');
-                                            } // else if (temp.Angle == 135)
+                                            } // else if (mirror.Angle == 135)
 
                                             // The child beam is traced to completion before this
                                             // beam is cut back. This makes the whole path
@@ -316,73 +316,73 @@ namespace Clocktower
                             {
                                 if (t is Mirror)
                                 {
-                                    Mirror temp = (Mirror)t;
+                                    Mirror mirror = (Mirror)t;
                                     // An east beam is turned by mirrors near 0 or 180 degrees
                                     // (within 10), near 45 or near 135. Both ends of the 0/180
                                     // band count as its centre.
-                                    if (temp.Angle >= 170 && temp.Angle <= 180 || temp.Angle <= 10 && temp.Angle >= 0 
-                                        || temp.Angle >= 35 && temp.Angle <= 55 || temp.Angle >= 125 && temp.Angle <= 145)
+                                    if (mirror.Angle >= 170 && mirror.Angle <= 180 || mirror.Angle <= 10 && mirror.Angle >= 0 
+                                        || mirror.Angle >= 35 && mirror.Angle <= 55 || mirror.Angle >= 125 && mirror.Angle <= 145)
                                     {
                                         if (b.Visibility == 3)
                                         {
                                             Beam newBeam = b;
 
                                             // Beam goes east, up
-                                            if (temp.Angle >= 170 && temp.Angle < 175 || temp.Angle <= 10 && temp.Angle > 5)
+                                            if (mirror.Angle >= 170 && mirror.Angle < 175 || mirror.Angle <= 10 && mirror.Angle > 5)
                                             {
                                                 newBeam = new Beam(t.XPos + t.Width, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 1, 'E');
                                             }
 
                                             // Beam goes east, down
-                                            else if (temp.Angle >= 175 && temp.Angle < 180 || temp.Angle <= 5 && temp.Angle > 0)
+                                            else if (mirror.Angle >= 175 && mirror.Angle < 180 || mirror.Angle <= 5 && mirror.Angle > 0)
                                             {
                                                 newBeam = new Beam(t.XPos + t.Width, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 2, 'E');
                                             }
 
                                             // Beam ends at mirror
-                                            else if (temp.Angle == 0 || temp.Angle == 180)
+                                            else if (mirror.Angle == 0 || mirror.Angle == 180)
                                             {
                                                 newBeam = new Beam(t.XPos + t.Width, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 3, 'E');
                                             }
 
                                             // Beam goes south, up
-                                            else if (temp.Angle >= 35 && temp.Angle < 40 || temp.Angle <= 55 && temp.Angle > 50)
+                                            else if (mirror.Angle >= 35 && mirror.Angle < 40 || mirror.Angle <= 55 && mirror.Angle > 50)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos + t.Height, vertical, 0, 0, 0, 1, 'S');
-                                            } // (temp.Angle >= 35 && temp.Angle < 40 || temp.Angle <= 55 && temp.Angle > 50)
+                                            } // (mirror.Angle >= 35 && mirror.Angle < 40 || mirror.Angle <= 55 && mirror.Angle > 50)
 
                                             // Beam goes south, down
-                                            else if (temp.Angle >= 40 && temp.Angle < 45 || temp.Angle <= 50 && temp.Angle > 45)
+                                            else if (mirror.Angle >= 40 && mirror.Angle < 45 || mirror.Angle <= 50 && mirror.Angle > 45)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos + t.Height, vertical, 0, 0, 0, 2, 'S');
-                                            } // (temp.Angle >= 40 && temp.Angle < 45 || temp.Angle <= 50 && temp.Angle > 45)
+                                            } // (mirror.Angle >= 40 && mirror.Angle < 45 || mirror.Angle <= 50 && mirror.Angle > 45)
 
                                             // Beam ends at mirror
-                                            else if (temp.Angle == 45)
+                                            else if (mirror.Angle == 45)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos + t.Height, vertical, 0, 0, 0, 3, 'S');
-                                            } // if (temp.Angle == 45)
+                                            } // if (mirror.Angle == 45)
 
                                             // Beam goes north, up
-                                            else if (temp.Angle >= 125 && temp.Angle < 130 || temp.Angle <= 145 && temp.Angle > 140)
+                                            else if (mirror.Angle >= 125 && mirror.Angle < 130 || mirror.Angle <= 145 && mirror.Angle > 140)
                                             {
                                                 // A new north beam is built 4 tiles above the
                                                 // mirror, so with its default 4-tile height its
                                                 // bottom edge meets the mirror's top.
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos - 4 * Tile.TILE_SIZE, vertical, 0, 0, 0, 1, 'N');
-                                            } // (temp.Angle >= 125 && temp.Angle < 130 || temp.Angle <= 145 && temp.Angle > 140)
+                                            } // (mirror.Angle >= 125 && mirror.Angle < 130 || mirror.Angle <= 145 && mirror.Angle > 140)
 
                                             // Beam goes north, down
-                                            else if (temp.Angle >= 130 && temp.Angle < 135 || temp.Angle <= 140 && temp.Angle > 135)
+                                            else if (mirror.Angle >= 130 && mirror.Angle < 135 || mirror.Angle <= 140 && mirror.Angle > 135)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos - 4 * Tile.TILE_SIZE, vertical, 0, 0, 0, 2, 'N');
-                                            } // (temp.Angle >= 130 && temp.Angle < 135 || temp.Angle <= 140 && temp.Angle > 135)
+                                            } // (mirror.Angle >= 130 && mirror.Angle < 135 || mirror.Angle <= 140 && mirror.Angle > 135)
 
                                             // Beam ends at mirror
-                                            else if (temp.Angle == 135)
+                                            else if (mirror.Angle == 135)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos - 4 * Tile.TILE_SIZE, vertical, 0, 0, 0, 3, 'N');
-                                            } // else if (temp.Angle == 135)
+                                            } // else if (mirror.Angle == 135)
 
                                             if (!Beams.Exists(x => x.StartingPos == newBeam.StartingPos && x.BeamChar == newBeam.BeamChar))
                                             {
@@ -429,70 +429,70 @@ namespace Clocktower
                             {
                                 if (t is Mirror)
                                 {
-                                    Mirror temp = (Mirror)t;
+                                    Mirror mirror = (Mirror)t;
                                     // A west beam uses the same mirror bands as an east beam. Here
                                     // a 45-degree mirror sends the beam north and a 135-degree
                                     // mirror sends it south, the reverse of the east case.
-                                    if (temp.Angle >= 170 && temp.Angle <= 180 || temp.Angle <= 10 && temp.Angle >= 0 
-                                        || temp.Angle >= 35 && temp.Angle <= 55 || temp.Angle >= 125 && temp.Angle <= 145)
+                                    if (mirror.Angle >= 170 && mirror.Angle <= 180 || mirror.Angle <= 10 && mirror.Angle >= 0 
+                                        || mirror.Angle >= 35 && mirror.Angle <= 55 || mirror.Angle >= 125 && mirror.Angle <= 145)
                                     {
                                         if (b.Visibility == 3)
                                         {
                                             Beam newBeam = b;
 
                                             // Beam goes west, up
-                                            if (temp.Angle >= 170 && temp.Angle < 175 || temp.Angle <= 10 && temp.Angle > 5)
+                                            if (mirror.Angle >= 170 && mirror.Angle < 175 || mirror.Angle <= 10 && mirror.Angle > 5)
                                             {
                                                 newBeam = new Beam(t.XPos - 4 * Tile.TILE_SIZE, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 1, 'W');
                                             }
 
                                             // Beam goes west, down
-                                            else if (temp.Angle >= 175 && temp.Angle < 180 || temp.Angle <= 5 && temp.Angle > 0)
+                                            else if (mirror.Angle >= 175 && mirror.Angle < 180 || mirror.Angle <= 5 && mirror.Angle > 0)
                                             {
                                                 newBeam = new Beam(t.XPos - 4 * Tile.TILE_SIZE, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 2, 'W');
                                             }
 
                                             // Beam ends at mirror
-                                            else if (temp.Angle == 0 || temp.Angle == 180)
+                                            else if (mirror.Angle == 0 || mirror.Angle == 180)
                                             {
                                                 newBeam = new Beam(t.XPos - 4 * Tile.TILE_SIZE, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 3, 'W');
                                             }
 
                                             // Beam goes north, up
-                                            else if (temp.Angle >= 35 && temp.Angle < 40 || temp.Angle <= 55 && temp.Angle > 50)
+                                            else if (mirror.Angle >= 35 && mirror.Angle < 40 || mirror.Angle <= 55 && mirror.Angle > 50)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos - 4 * Tile.TILE_SIZE, vertical, 0, 0, 0, 1, 'N');
-                                            } // (temp.Angle >= 35 && temp.Angle < 40 || temp.Angle <= 55 && temp.Angle > 50)
+                                            } // (mirror.Angle >= 35 && mirror.Angle < 40 || mirror.Angle <= 55 && mirror.Angle > 50)
 
                                             // Beam goes north, down
-                                            else if (temp.Angle >= 40 && temp.Angle < 45 || temp.Angle <= 50 && temp.Angle > 45)
+                                            else if (mirror.Angle >= 40 && mirror.Angle < 45 || mirror.Angle <= 50 && mirror.Angle > 45)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos - 4 * Tile.TILE_SIZE, vertical, 0, 0, 0, 2, 'N');
-                                            } // (temp.Angle >= 40 && temp.Angle < 45 || temp.Angle <= 50 && temp.Angle > 45)
+                                            } // (mirror.Angle >= 40 && mirror.Angle < 45 || mirror.Angle <= 50 && mirror.Angle > 45)
 
                                             // Beam ends at mirror
-                                            else if (temp.Angle == 45)
+                                            else if (mirror.Angle == 45)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos - 4 * Tile.TILE_SIZE, vertical, 0, 0, 0, 3, 'N');
-                                            } // if (temp.Angle == 45)
+                                            } // if (mirror.Angle == 45)
 
                                             // Beam goes south, up
-                                            else if (temp.Angle >= 125 && temp.Angle < 130 || temp.Angle <= 145 && temp.Angle > 140)
+                                            else if (mirror.Angle >= 125 && mirror.Angle < 130 || mirror.Angle <= 145 && mirror.Angle > 140)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos + t.Height, vertical, 0, 0, 0, 1, 'S');
-                                            } // (temp.Angle >= 125 && temp.Angle < 130 || temp.Angle <= 145 && temp.Angle > 140)
+                                            } // (mirror.Angle >= 125 && mirror.Angle < 130 || mirror.Angle <= 145 && mirror.Angle > 140)
 
                                             // Beam goes south, down
-                                            else if (temp.Angle >= 130 && temp.Angle < 135 || temp.Angle <= 140 && temp.Angle > 135)
+                                            else if (mirror.Angle >= 130 && mirror.Angle < 135 || mirror.Angle <= 140 && mirror.Angle > 135)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos + t.Height, vertical, 0, 0, 0, 2, 'S');
-                                            } // (temp.Angle >= 130 && temp.Angle < 135 || temp.Angle <= 140 && temp.Angle > 135)
+                                            } // (mirror.Angle >= 130 && mirror.Angle < 135 || mirror.Angle <= 140 && mirror.Angle > 135)
 
                                             // Beam ends at mirror
-                                            else if (temp.Angle == 135)
+                                            else if (mirror.Angle == 135)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos + t.Height, vertical, 0, 0, 0, 3, 'S');
-                                            } // else if (temp.Angle == 135)
+                                            } // else if (mirror.Angle == 135)
 
                                             if (!Beams.Exists(x => x.StartingPos == newBeam.StartingPos && x.BeamChar == newBeam.BeamChar))
                                             {
@@ -540,71 +540,71 @@ namespace Clocktower
                             {
                                 if (t is Mirror)
                                 {
-                                    Mirror temp = (Mirror)t;
+                                    Mirror mirror = (Mirror)t;
                                     // A north beam uses the same bands as a south beam. Here 45
                                     // sends it west and 135 sends it east, the reverse of the
                                     // south case.
-                                    if ((temp.Angle >= 80 && temp.Angle <= 100) || 
-                                        (temp.Angle >= 35 && temp.Angle <= 55) || 
-                                        (temp.Angle >= 125 && temp.Angle <= 145))
+                                    if ((mirror.Angle >= 80 && mirror.Angle <= 100) || 
+                                        (mirror.Angle >= 35 && mirror.Angle <= 55) || 
+                                        (mirror.Angle >= 125 && mirror.Angle <= 145))
                                     {
                                         if (b.Visibility == 3)
                                         {
                                             Beam newBeam = b;
 
                                             // Beam goes north, up
-                                            if (temp.Angle >= 80 && temp.Angle < 85 || temp.Angle <= 100 && temp.Angle > 95)
+                                            if (mirror.Angle >= 80 && mirror.Angle < 85 || mirror.Angle <= 100 && mirror.Angle > 95)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos - 4 * Tile.TILE_SIZE, vertical, 0, 0, 0, 1, 'N');
                                             }
 
                                             // Beam goes north, down
-                                            else if (temp.Angle >= 85 && temp.Angle < 90 || temp.Angle <= 95 && temp.Angle > 90)
+                                            else if (mirror.Angle >= 85 && mirror.Angle < 90 || mirror.Angle <= 95 && mirror.Angle > 90)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos - 4 * Tile.TILE_SIZE, vertical, 0, 0, 0, 2, 'N');
-                                            } // (temp.Angle >= 85 && temp.Angle < 90 || temp.Angle <= 95 && temp.Angle > 90)
+                                            } // (mirror.Angle >= 85 && mirror.Angle < 90 || mirror.Angle <= 95 && mirror.Angle > 90)
 
                                             // Beam ends at mirror
-                                            else if (temp.Angle == 90)
+                                            else if (mirror.Angle == 90)
                                             {
                                                 newBeam = new Beam(t.XPos + Tile.TILE_SIZE, t.YPos - 4 * Tile.TILE_SIZE, vertical, 0, 0, 0, 3, 'N');
                                             }
 
                                             // Beam goes west, up
-                                            else if (temp.Angle >= 35 && temp.Angle < 40 || temp.Angle <= 55 && temp.Angle > 50)
+                                            else if (mirror.Angle >= 35 && mirror.Angle < 40 || mirror.Angle <= 55 && mirror.Angle > 50)
                                             {
                                                 newBeam = new Beam(t.XPos - 4 * Tile.TILE_SIZE, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 1, 'W');
-                                            } // (temp.Angle >= 35 && temp.Angle < 40 || temp.Angle <= 55 && temp.Angle > 50)
+                                            } // (mirror.Angle >= 35 && mirror.Angle < 40 || mirror.Angle <= 55 && mirror.Angle > 50)
 
                                             // Beam goes west, down
-                                            else if (temp.Angle >= 40 && temp.Angle < 45 || temp.Angle <= 50 && temp.Angle > 45)
+                                            else if (mirror.Angle >= 40 && mirror.Angle < 45 || mirror.Angle <= 50 && mirror.Angle > 45)
                                             {
                                                 newBeam = new Beam(t.XPos - 4 * Tile.TILE_SIZE, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 2, 'W');
-                                            } // (temp.Angle >= 40 && temp.Angle < 45 || temp.Angle <= 50 && temp.Angle > 45)
+                                            } // (mirror.Angle >= 40 && mirror.Angle < 45 || mirror.Angle <= 50 && mirror.Angle > 45)
 
                                             // Beam ends at mirror
-                                            else if (temp.Angle == 45)
+                                            else if (mirror.Angle == 45)
                                             {
                                                 newBeam = new Beam(t.XPos - 4 * Tile.TILE_SIZE, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 3, 'W');
-                                            } // if (temp.Angle == 45)
+                                            } // if (mirror.Angle == 45)
 
                                             // Beam goes east, up
-                                            else if (temp.Angle >= 125 && temp.Angle < 130 || temp.Angle <= 145 && temp.Angle > 140)
+                                            else if (mirror.Angle >= 125 && mirror.Angle < 130 || mirror.Angle <= 145 && mirror.Angle > 140)
                                             {
                                                 newBeam = new Beam(t.XPos + t.Width, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 1, 'E');
-                                            } // (temp.Angle >= 125 && temp.Angle < 130 || temp.Angle <= 145 && temp.Angle > 140)
+                                            } // (mirror.Angle >= 125 && mirror.Angle < 130 || mirror.Angle <= 145 && mirror.Angle > 140)
 
                                             // Beam goes east, down
-                                            else if (temp.Angle >= 130 && temp.Angle < 135 || temp.Angle <= 140 && temp.Angle > 135)
+                                            else if (mirror.Angle >= 130 && mirror.Angle < 135 || mirror.Angle <= 140 && mirror.Angle > 135)
                                             {
                                                 newBeam = new Beam(t.XPos + t.Width, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 2, 'E');
-                                            } // (temp.Angle >= 130 && temp.Angle < 135 || temp.Angle <= 140 && temp.Angle > 135)
+                                            } // (mirror.Angle >= 130 && mirror.Angle < 135 || mirror.Angle <= 140 && mirror.Angle > 135)
 
                                             // Beam ends at mirror
-                                            else if (temp.Angle == 135)
+                                            else if (mirror.Angle == 135)
                                             {
                                                 newBeam = new Beam(t.XPos + t.Width, t.YPos + Tile.TILE_SIZE, horizontal, 0, 0, 0, 3, 'E');
-                                            } // else if (temp.Angle == 135)
+                                            } // else if (mirror.Angle == 135)
 
                                             if (!Beams.Exists(x => x.StartingPos == newBeam.StartingPos && x.BeamChar == newBeam.BeamChar))
                                             {
