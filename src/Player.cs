@@ -73,8 +73,8 @@ namespace Clocktower
         private float MXSPD = 9;
         private float MXJMP = 11;
         private float ACEL = 1;
-        private float FRICT = (float)0.6;
-        private float GRAV = (float)0.4;
+        private float FRICT = 0.6f;
+        private float GRAV = 0.4f;
         private float MAXFALL = 20;
 
         /// <summary>
@@ -258,18 +258,14 @@ namespace Clocktower
         }
         public void Draw(SpriteBatch spriteBatch, SpriteFont debug)
         {
-            int X = XOffset;
-            int Y = YOffset;
-            int Width = this.Width;
-            int Height = this.Height;
             Rectangle source;
 
             // Standing always draws the first cell of its row; other states step right by one
             // sprite width per frame, e.g. frame 3 at width 96 starts 288 pixels past XOffset.
             if (_state != States.standing)
-                source = new Rectangle(X + (_currentFrame * Width), Y, Width, Height);
+                source = new Rectangle(XOffset + (_currentFrame * Width), YOffset, Width, Height);
             else
-                source = new Rectangle(X, Y, Width, Height);
+                source = new Rectangle(XOffset, YOffset, Width, Height);
             _camera.DrawNode(new Scene2DNode(this.Texture, new Vector2(this.XPos,this.YPos)),spriteBatch,source);
 
         }
@@ -719,7 +715,7 @@ namespace Clocktower
             try
             {
                 YOffset = selectSprite();
-                if (!(_numOfFrames <= 0))
+                if (_numOfFrames > 0)
                     _currentFrame += framesElapsed;
                 if (_state == States.grabbing || _state == States.jumping || _state == States.falling || _state == States.stopping || _state == States.fainting)
                 {
