@@ -26,8 +26,8 @@ namespace Clocktower
 
         public Camera()
         {
-            _cameraPos = new Vector2(0,0);
-            _colour = new Color(255,255,255,255);
+            _cameraPos = Vector2.Zero;
+            _colour = Color.White;
         }
 
         public void DrawNode(Scene2DNode node, SpriteBatch spriteBatch)
@@ -41,10 +41,10 @@ namespace Clocktower
         /// <summary>
         /// Unlike the overload above, this one draws without checking the node's texture for null.
         /// </summary>
-        public void DrawNode(Scene2DNode node, SpriteBatch spriteBatch, Rectangle spriteShtRect)
+        public void DrawNode(Scene2DNode node, SpriteBatch spriteBatch, Rectangle spriteSheetRect)
         {
             Vector2 screenPos = ApplyTransformations(node.WorldPosition);
-            node.Draw(spriteBatch, screenPos, spriteShtRect, this._colour);
+            node.Draw(spriteBatch, screenPos, spriteSheetRect, this._colour);
         }
 
         public void DrawNode(Scene2DNode node, SpriteBatch spriteBatch,float rotationAmount)
@@ -55,13 +55,11 @@ namespace Clocktower
 
         /// <summary>
         /// Screen position is world position minus camera position, e.g. world (500, 300) with the
-        /// camera at (200, 0) draws at (300, 0).
+        /// camera at (200, 0) draws at (300, 300).
         /// </summary>
         private Vector2 ApplyTransformations(Vector2 nodePosition)
         {
-            Vector2 ret;
-            ret = nodePosition - this._cameraPos; // apply translation
-            return ret;
+            return nodePosition - this._cameraPos; // apply translation
         }
         public void Translate(Vector2 moveVector)
         {

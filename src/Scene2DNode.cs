@@ -26,9 +26,9 @@ namespace Clocktower
             spriteBatch.Draw(texture, drawPosition, colour);
         }
 
-        public void Draw(SpriteBatch spriteBatch, Vector2 drawPosition, Rectangle spriteShtRect, Color colour)
+        public void Draw(SpriteBatch spriteBatch, Vector2 drawPosition, Rectangle spriteSheetRect, Color colour)
         {
-            spriteBatch.Draw(texture, drawPosition, spriteShtRect, colour);
+            spriteBatch.Draw(texture, drawPosition, spriteSheetRect, colour);
         }
 
         public void Draw(SpriteBatch spriteBatch, Vector2 drawPosition, Color colour, float angleRotation)
@@ -36,7 +36,7 @@ namespace Clocktower
             // The destination rectangle matches the texture's own size, so the sprite is not
             // scaled. The origin (0,0) makes it rotate about its top-left corner, not its centre.
             spriteBatch.Draw(texture, new Rectangle((int)drawPosition.X, (int)drawPosition.Y, texture.Width, texture.Height),
-                new Rectangle(0, 0, texture.Width, texture.Height), colour, angleRotation, new Vector2(0,0), SpriteEffects.None, 0);
+                new Rectangle(0, 0, texture.Width, texture.Height), colour, angleRotation, Vector2.Zero, SpriteEffects.None, 0);
 
         }
 
