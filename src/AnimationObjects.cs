@@ -68,10 +68,10 @@ namespace Clocktower
             get { return _locationRectangle.Height; }
         }
 
-        public AnimationObjects(Rectangle locRect, Texture2D sprtSht, int xOffset, int yOffset, int interval, int numFrames)
+        public AnimationObjects(Rectangle locRect, Texture2D spriteSheet, int xOffset, int yOffset, int interval, int numFrames)
         {
             LocationRectangle = locRect;
-            SpriteSheet = sprtSht;
+            SpriteSheet = spriteSheet;
             XOffset = xOffset;
             YOffset = yOffset;
             Interval = interval;

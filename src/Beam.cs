@@ -20,7 +20,7 @@ namespace Clocktower
         private char _beamChar;
 
         // Keeps track of where the beam came from (mirror information)
-        private int _alligienceMirrror;
+        private int _alligienceMirror;
 
         // Whether the beam is being placed
         private bool _finding;
@@ -57,8 +57,8 @@ namespace Clocktower
         /// </summary>
         public int AlligienceMirror
         {
-            get { return _alligienceMirrror; }
-            set { _alligienceMirrror = value; }
+            get { return _alligienceMirror; }
+            set { _alligienceMirror = value; }
         }
 
         /// <summary>
