@@ -38,8 +38,7 @@ namespace Clocktower
             // Frame n is found by stepping right by n cells plus n gaps of Interval from the
             // offsets, along one row.
             int X = XOffset + frame * Width + frame * Interval;
-            int Y = YOffset;
-            Rectangle rect = new Rectangle(X, Y, Width, Height);
+            Rectangle rect = new Rectangle(X, YOffset, Width, Height);
             spriteBatch.Draw(Texture, Size, rect, Color.White);
         }
 

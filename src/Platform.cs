@@ -65,11 +65,11 @@ namespace Clocktower
         /// </summary>
         public new void Draw(SpriteBatch spriteBatch, int frame)
         {
-            Rectangle _spriteSheetRectangle = new Rectangle(XOffset + frame * Width + frame * Interval,
+            Rectangle spriteSheetRectangle = new Rectangle(XOffset + frame * Width + frame * Interval,
                                                 YOffset + frame * Height + frame * Interval,
                                                 Width,
                                                 Height);
-            spriteBatch.Draw(Texture, Size, _spriteSheetRectangle, Color.White);
+            spriteBatch.Draw(Texture, Size, spriteSheetRectangle, Color.White);
         }
         public override void UpdatePos()
         {
@@ -86,7 +86,7 @@ namespace Clocktower
                     newXSpeed = (int)Math.Round(XSpeed, 2);
                 }
                 
-                XPos += (newXSpeed);
+                XPos += newXSpeed;
             }
                 
             

@@ -320,11 +320,11 @@ namespace Clocktower
         {
             // Frames sit along one row: each frame moves X by one cell plus Interval. With Width
             // 32 and Interval 2, frame 3 starts at (XOffset+102, YOffset).
-            Rectangle _spriteSheetRectangle = new Rectangle(XOffset + frame * Width + frame * Interval,
+            Rectangle spriteSheetRectangle = new Rectangle(XOffset + frame * Width + frame * Interval,
                                                 YOffset,
                                                 Width,
                                                 Height);
-            spriteBatch.Draw(Texture, Size, _spriteSheetRectangle, Color.White);
+            spriteBatch.Draw(Texture, Size, spriteSheetRectangle, Color.White);
         }
         //Each Thing has a different style of moving, and so has its own method to move, this is the update used by base Things
         public virtual void UpdatePos()
@@ -332,8 +332,8 @@ namespace Clocktower
 
             // Fractional speeds are cut off every update, so a speed between -1 and 1 never moves
             // the Thing.
-            XPos += (int)(XSpeed);
-            YPos += (int)(YSpeed);
+            XPos += (int)XSpeed;
+            YPos += (int)YSpeed;
         }
 
         public void Effect()
